@@ -642,25 +642,25 @@ namespace VelriDor
             }
         }
 
-        static private string DecimalPlaceNoRounding(double d, int decimalPlaces = 2)
+        static private string DecimalPlaceNoRounding(decimal d, int decimalPlaces = 2)
         {
-            d *= Math.Pow(10, decimalPlaces);
-            d = Math.Truncate(d);
-            d /= Math.Pow(10, decimalPlaces);
-            // The value is scaled, truncated toward zero and scaled back, so digits past the
-            // wanted places are dropped, not rounded: 12.349 becomes 1234.9, then 1234, then
-            // 12.34. Negative amounts lose digits toward zero as well, so -12.349 gives -12.34.
+            d -= d % (decimal)Math.Pow(10, -decimalPlaces);
+            // The remainder past the wanted places is taken off in decimal, which holds 19.99
+            // exactly, so digits past the wanted places are dropped, not rounded: 12.349 less
+            // 0.009 gives 12.34. The remainder keeps the sign of the amount, so negative amounts
+            // lose digits toward zero as well, and -12.349 gives -12.34.
             return string.Format("{0:N" + Math.Abs(decimalPlaces) + "}", d);
         }
 
         static public string safe_str_to_amount(string s, string dflt)
         {
-            double d = 0;
+            decimal d = 0;
             // Parsing follows the current culture, so the decimal and group separators depend on
-            // the machine's settings, as does the N2 output.
-            if (Double.TryParse(s, out d))
+            // the machine's settings, as does the N2 output. The styles are those Double.TryParse
+            // takes by default, exponents included.
+            if (Decimal.TryParse(s, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, null, out d))
             {
-                // this prevents rounding up errors when stripping off unwanted decimal places from double
+                // this prevents rounding up errors when stripping off unwanted decimal places
                 // using .Net Math.Round 
                 return DecimalPlaceNoRounding(d);
             }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using VelriDor;
 using Xunit;
 
@@ -79,6 +80,27 @@ namespace VelriDor.Tests
             Assert.Equal("", Utility.FormatCurrency(""));
             Assert.Equal("na", Utility.FormatCurrency("na"));
             Assert.Equal("n/a", Utility.FormatCurrency("n/a"));
+        }
+
+        [Fact]
+        public void SafeStrToAmount_KeepsCentsAndDropsFurtherDigitsWithoutRounding()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            try
+            {
+                Assert.Equal("19.99", Utility.safe_str_to_amount("19.99", ""));
+                Assert.Equal("0.29", Utility.safe_str_to_amount("0.29", ""));
+                Assert.Equal("9.95", Utility.safe_str_to_amount("9.95", ""));
+                Assert.Equal("12.34", Utility.safe_str_to_amount("12.349", ""));
+                Assert.Equal("-12.34", Utility.safe_str_to_amount("-12.349", ""));
+                Assert.Equal("1,234.50", Utility.safe_str_to_amount("1234.5", ""));
+                Assert.Equal("none", Utility.safe_str_to_amount("abc", "none"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }
