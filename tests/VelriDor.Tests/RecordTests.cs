@@ -53,6 +53,50 @@ namespace VelriDor.Tests
         }
 
         [Fact]
+        public void Records_SurviveASerializeDeserializeRoundTrip()
+        {
+            cTblRecurring recurring = new cTblRecurring();
+            recurring.RecurId = "5";
+            recurring.LastName = "A & B";
+            recurring.RebillDay = "3";
+            recurring.StartMMYY = "0725";
+            recurring.CouponBalance = "1.50";
+            cTblRecurring recurringBack = new cTblRecurring();
+            recurringBack.Deserialize(recurring.Serialize());
+            Assert.Equal(new[] { "5", "A & B", "3", "070325", "1.50" }, new[] { recurringBack.RecurId, recurringBack.LastName, recurringBack.RebillDay, recurringBack.StartMMYY, recurringBack.CouponBalance });
+
+            cTblRecurringTransaction transaction = new cTblRecurringTransaction();
+            transaction.Id = "7";
+            transaction.LastName = "A & B";
+            transaction.CardId = "201";
+            cTblRecurringTransaction transactionBack = new cTblRecurringTransaction();
+            transactionBack.Deserialize(transaction.Serialize());
+            Assert.Equal(new[] { "7", "A & B", "201" }, new[] { transactionBack.Id, transactionBack.LastName, transactionBack.CardId });
+
+            cTblRecurringCheckTransaction check = new cTblRecurringCheckTransaction();
+            check.Id = "8";
+            check.LastName = "A & B";
+            check.CheckId = "301";
+            cTblRecurringCheckTransaction checkBack = new cTblRecurringCheckTransaction();
+            checkBack.Deserialize(check.Serialize());
+            Assert.Equal(new[] { "8", "A & B", "301" }, new[] { checkBack.Id, checkBack.LastName, checkBack.CheckId });
+
+            cGetRecurringReply reply = new cGetRecurringReply();
+            reply.ResponseCode = "0";
+            reply.TbleRecurrings.Add(recurring);
+            cTblRecurring second = new cTblRecurring();
+            second.RecurId = "6";
+            second.FirstName = "<Ada>";
+            reply.TbleRecurrings.Add(second);
+            cGetRecurringReply replyBack = new cGetRecurringReply();
+            replyBack.Deserialize(reply.Serialize());
+            Assert.Equal("0", replyBack.ResponseCode);
+            Assert.Equal(new[] { "5", "6" }, replyBack.TbleRecurrings.Select(r => r.RecurId));
+            Assert.Equal("A & B", replyBack.TbleRecurrings[0].LastName);
+            Assert.Equal("<Ada>", replyBack.TbleRecurrings[1].FirstName);
+        }
+
+        [Fact]
         public void cGetRecurringRequest_Serialize_LeavesOutActiveWhenAll()
         {
             cGetRecurringRequest request = new cGetRecurringRequest();
