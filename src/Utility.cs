@@ -88,9 +88,11 @@ namespace VelriDor
 
                 byte[] sentData = Encoding.UTF8.GetBytes(postData);
 
-                Stream sendStream = request.GetRequestStream();
-                sendStream.Write(sentData, 0, sentData.Length);
-                sendStream.Close();
+                using (Stream sendStream = request.GetRequestStream())
+                {
+                    sendStream.Write(sentData, 0, sentData.Length);
+                    sendStream.Close();
+                }
 
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
 
@@ -185,9 +187,11 @@ namespace VelriDor
 
                 byte[] sentData = Encoding.UTF8.GetBytes(postData);
 
-                Stream sendStream = request.GetRequestStream();
-                sendStream.Write(sentData, 0, sentData.Length);
-                sendStream.Close();
+                using (Stream sendStream = request.GetRequestStream())
+                {
+                    sendStream.Write(sentData, 0, sentData.Length);
+                    sendStream.Close();
+                }
 
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
 
