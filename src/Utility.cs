@@ -336,18 +336,18 @@ namespace VelriDor
             // each position the same for the text this reads.
             string temp_xml = raw_xml.ToUpper();
 
-            string kon = "<" + token.ToUpper().ToString() + ">";
-            string kof = "</" + token.ToUpper().ToString() + ">";
+            string open_tag = "<" + token.ToUpper() + ">";
+            string close_tag = "</" + token.ToUpper() + ">";
 
-            if (temp_xml.Contains(kon) && temp_xml.Contains(kof))
+            if (temp_xml.Contains(open_tag) && temp_xml.Contains(close_tag))
             {
-                int left_pos = temp_xml.IndexOf(kon);
-                int inner_left_pos = left_pos + kon.Length;
+                int left_pos = temp_xml.IndexOf(open_tag);
+                int inner_left_pos = left_pos + open_tag.Length;
 
                 // Only the first opening and first closing tag are used. If the closing tag comes
                 // first, or the element is empty, inner_length is zero or less and an empty string
                 // is returned.
-                int right_pos = temp_xml.IndexOf(kof);
+                int right_pos = temp_xml.IndexOf(close_tag);
 
                 int inner_length = right_pos - inner_left_pos;
 
@@ -460,10 +460,10 @@ namespace VelriDor
                 switch (mode)
                 {
                     case parse_mode.starttag:
-                        tag += c.ToString();
+                        tag += c;
                         break;
                     case parse_mode.body:
-                        dat += c.ToString();
+                        dat += c;
                         break;
                 }
             }
