@@ -98,14 +98,14 @@ namespace VelriDor
             if (request.Active.ToUpper() == "ALL")
                 url = StatsURL + "/recurring/recurring.asmx/GetRecurringAll";
 
-            string testnvp = request.Serialize();
+            string postdata = request.Serialize();
 
             // Zero means the default of 60. Any other value, negative included, passes through
             // unchanged.
             if (timeout == 0)
                 timeout = 60;
 
-            HttpPostReply post_reply = Utility.HttpPost(url, testnvp, timeout, Proxy, UsePreconfigProxy);
+            HttpPostReply post_reply = Utility.HttpPost(url, postdata, timeout, Proxy, UsePreconfigProxy);
 
             // The raw exchange is copied before the status check, so it is available on failed
             // calls too.
@@ -152,11 +152,11 @@ namespace VelriDor
             
             string url = StatsURL + "/recurring/recurring.asmx/GetSingleRecurringRecord";
 
-            string testnvp = request.Serialize();
+            string postdata = request.Serialize();
             
             if (timeout == 0)
                 timeout = 60;
-            HttpPostReply post_reply = Utility.HttpPost(url, testnvp, timeout, Proxy, UsePreconfigProxy);
+            HttpPostReply post_reply = Utility.HttpPost(url, postdata, timeout, Proxy, UsePreconfigProxy);
 
             if (Debug)
             {
@@ -197,11 +197,11 @@ namespace VelriDor
             
             string url = StatsURL + "/recurring/recurring.asmx/GetRecurTrans";
             
-            string testnvp = request.Serialize();
+            string postdata = request.Serialize();
             
             if (timeout == 0)
                 timeout = 60;
-            HttpPostReply post_reply = Utility.HttpPost(url, testnvp, timeout, Proxy, UsePreconfigProxy);
+            HttpPostReply post_reply = Utility.HttpPost(url, postdata, timeout, Proxy, UsePreconfigProxy);
 
             if (Debug)
             {
@@ -242,11 +242,11 @@ namespace VelriDor
             
             string url = StatsURL + "/recurring/recurring.asmx/GetRecurCheckTrans";
 
-            string testnvp = request.Serialize();
+            string postdata = request.Serialize();
             
             if (timeout == 0)
                 timeout = 60;
-            HttpPostReply post_reply = Utility.HttpPost(url, testnvp, timeout, Proxy, UsePreconfigProxy);
+            HttpPostReply post_reply = Utility.HttpPost(url, postdata, timeout, Proxy, UsePreconfigProxy);
 
             if (Debug)
             {
@@ -288,11 +288,11 @@ namespace VelriDor
             
             string url = StatsURL + "/recurring/recurring.asmx/PostRecurring";
 
-            string testnvp = request.Serialize();
+            string postdata = request.Serialize();
             
             if (timeout == 0)
                 timeout = 60;
-            HttpPostReply post_reply = Utility.HttpPost(url, testnvp, timeout, Proxy, UsePreconfigProxy);
+            HttpPostReply post_reply = Utility.HttpPost(url, postdata, timeout, Proxy, UsePreconfigProxy);
 
             if (Debug)
             {
