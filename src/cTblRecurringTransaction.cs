@@ -92,8 +92,7 @@ namespace VelriDor
         /// </summary>
         public string Serialize()
         {
-            string ret = Utility.xml("tblRecurTrans", Utility.xml("recurid", RecurId, true) + Utility.xml("id", Id, true) + Utility.xml("transtype", TransType, true) + Utility.xml("firstname", FirstName, true) + Utility.xml("lastname", LastName, true) + Utility.xml("amount", Amount, true) + Utility.xml("date", DateStamp, true) + Utility.xml("approved", Approved, true) + Utility.xml("cardid", CardId, true) + Utility.xml("ClientTransRef", ClientTransRef, true) + Utility.xml("authcode", AuthCode, true) + Utility.xml("proc_response", ProcResponse, true), false);
-            return ret;
+            return Utility.xml("tblRecurTrans", Utility.xml("recurid", RecurId, true) + Utility.xml("id", Id, true) + Utility.xml("transtype", TransType, true) + Utility.xml("firstname", FirstName, true) + Utility.xml("lastname", LastName, true) + Utility.xml("amount", Amount, true) + Utility.xml("date", DateStamp, true) + Utility.xml("approved", Approved, true) + Utility.xml("cardid", CardId, true) + Utility.xml("ClientTransRef", ClientTransRef, true) + Utility.xml("authcode", AuthCode, true) + Utility.xml("proc_response", ProcResponse, true), false);
         }
 
         /// <summary>
