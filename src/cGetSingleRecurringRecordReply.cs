@@ -84,17 +84,15 @@ namespace VelriDor {
         }
 
         public string Serialize() {
-            string data = "";
             // The datablock always holds one record, and it is an empty record when none was
             // found.
-            data += recurring.Serialize();
             return Utility.xml("recurring",
                 Utility.xml("response", Response, true) +
                 Utility.xml("responsecode", ResponseCode, true) +
                 Utility.xml("description", Description, true) +
                 Utility.xml("responseurl", ResponseUrl, true) +
                 Utility.xml("count", count.ToString(), true) +
-                Utility.xml("datablock", data, true)
+                Utility.xml("datablock", recurring.Serialize(), true)
                 , false);
         }
 

@@ -59,14 +59,13 @@ namespace VelriDor
             return ret;
         }
         public string Serialize() {
-            string data = "";
             // The datablock element is always written empty, and Deserialize never reads it back.
             return Utility.xml("tblRecurring",
                 Utility.xml("response", Response, true) +
                 Utility.xml("responsecode", ResponseCode, true) +
                 Utility.xml("description", Description, true) +
                 Utility.xml("responseurl", ResponseUrl, true) +
-                Utility.xml("datablock", data, true)
+                Utility.xml("datablock", "", true)
                 ,false);
             }
 
